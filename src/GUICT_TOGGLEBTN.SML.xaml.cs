@@ -34,6 +34,7 @@ namespace GUICTLIB
             bo.UriSource = new Uri("pack://application:,,,/GUICTLIB;component/image/cb_n.png");
 
             bo.EndInit();
+            Show_Check();
         }
 
         public static readonly DependencyProperty MainImgProperty = DependencyProperty.Register(
@@ -44,7 +45,7 @@ namespace GUICTLIB
         /// Bindings and styles must use the registered name "IsCheck", not the field name.
         /// </summary>
         public static readonly DependencyProperty IsChickProperty = DependencyProperty.Register(
-             "IsCheck", typeof(bool), typeof(GImgToggleBtn), new PropertyMetadata(false)
+             "IsCheck", typeof(bool), typeof(GImgToggleBtn), new PropertyMetadata(false, (d, e) => ((GImgToggleBtn)d).Show_Check())
              );
 
         public static readonly DependencyProperty FileTypeProperty = DependencyProperty.Register(
@@ -57,6 +58,12 @@ namespace GUICTLIB
 
         BitmapImage bi;
         BitmapImage bo;
+
+        // GChkImg shows bi while IsCheck is true and bo while it is false.
+        void Show_Check()
+        {
+            GChkImg.Source = IsCheck ? bi : bo;
+        }
 
         /// <summary>
         /// The default of 0 leaves the control not toggleable, because clicks only act when

@@ -144,7 +144,9 @@ namespace GUICTLIB
                             a_Reg_Key.SetValue(Key_name, Def_Port_value);
                             port = Def_Port_value;
                         }                      
+                        a_Reg_Key.Close();
                     }
+                    rkey32.Close();
                 }
                 catch (Exception)
                 {

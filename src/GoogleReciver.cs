@@ -30,7 +30,7 @@ namespace GUICTLIB
                     Ctx = hl.GetContext();
                 }
                 AuthResult Result = new AuthResult(Ctx.Request.Url);
-                if (Result.AuthorizeCode != null)
+                if (Result.AuthorizeCode != null && Ctx.Request.QueryString["state"] == Sent["state"])
                 {
                     string Email = Get_email(Result.AuthorizeCode, Sent);
                     Pop.Google_Obj.Set_Reg_KeyValue("email", Email);

@@ -5,9 +5,13 @@ namespace GUICTLIB
 {
     public class Google_Auth
     {
+            // Sent as state on every Google_Uri of this object; GoogleReciver takes a code only
+            // when the redirect brings it back.
+            private string State = Guid.NewGuid().ToString("N");
+
             /// <summary>
-            /// Asks for an authorization code with an empty state. approval_prompt=force shows the
-            /// consent screen on every login.
+            /// Asks for an authorization code with this object's random state. approval_prompt=force
+            /// shows the consent screen on every login.
             /// </summary>
             public string Google_Uri()
             {
@@ -15,7 +19,7 @@ namespace GUICTLIB
                 // redirect_uri. The machine name is appended directly, as in "Google_PC" + "DESK1"
                 // giving "Google_PCDESK1".
                 var url = string.Format("https://accounts.google.com/o/oauth2/auth?scope={0}&state={1}&redirect_uri={2}&response_type=code&client_id={3}&approval_prompt=force", 
-                    System.Web.HttpUtility.UrlEncode("openid email"), "", System.Web.HttpUtility.UrlEncode("http://127.0.0.1:9001/Login.xml?Type=Google&FromDev=Google_PC" + Environment.MachineName), 
+                    System.Web.HttpUtility.UrlEncode("openid email"), State, System.Web.HttpUtility.UrlEncode("http://127.0.0.1:9001/Login.xml?Type=Google&FromDev=Google_PC" + Environment.MachineName), 
                     System.Web.HttpUtility.UrlEncode("YOUR_GOOGLE_CLIENT_ID"));
 
                 return url;

@@ -234,6 +234,11 @@ namespace GUICTLIB
             {
                 this.Dispatcher.Invoke(new Action(() =>
                 {
+                    // The window may have closed while this call waited.
+                    if (!this.exit_flag)
+                    {
+                        return;
+                    }
                     if (Uri == null)
                     {
                         if (this.webBrowser1.Source == null)
@@ -303,6 +308,8 @@ namespace GUICTLIB
 
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
+            // Ends the poller however the window closes.
+            this.exit_flag = false;
             try
             {
                 // Thread t is not a background thread, so it is ended here. hl is stopped before

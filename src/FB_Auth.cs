@@ -20,7 +20,6 @@ namespace GUICTLIB
         {
             service.AppId = "YOUR_FACEBOOK_APP_ID";
             service.AppSecret = "YOUR_FACEBOOK_APP_SECRET";
-            Uri FB_url;
             var parameters = new Dictionary<string, object>
             {
                 {"client_id",service.AppId},
@@ -29,8 +28,7 @@ namespace GUICTLIB
                 {"display","popup"},
                 {"fields","id,name,email"}
             };
-            FB_url = service.GetLoginUrl(parameters);
-            return FB_url;
+            return service.GetLoginUrl(parameters);
         }
 
         public bool Check_Login_Status(Uri Login_Uri)
@@ -77,10 +75,7 @@ namespace GUICTLIB
 
         string Get_User_email(string Info_str)
         {
-            string email = "";
-            PublicField Pf = null;
-            Pf = JsonConvert.DeserializeObject<PublicField>(Info_str);
-            email = Pf.email;
+            string email = JsonConvert.DeserializeObject<PublicField>(Info_str).email;
             // IsNullOrWhiteSpace already covers null and empty, so an e-mail of only spaces also
             // yields "".
             if (!string.IsNullOrEmpty(email) && !string.IsNullOrWhiteSpace(email))

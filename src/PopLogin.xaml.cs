@@ -49,8 +49,7 @@ namespace GUICTLIB
         {
             try
             {
-                GUICTLIB.Wb Test = new GUICTLIB.Wb(this._webBrowserPlacementTarget);
-                this.webBrowser1 = Test.WebBrowser;
+                this.webBrowser1 = new GUICTLIB.Wb(this._webBrowserPlacementTarget).WebBrowser;
             }
             catch (Exception e) { }
         }
@@ -133,7 +132,7 @@ namespace GUICTLIB
                     liveConnectClient = new LiveConnectClient(session);
                     LiveOperationResult operationResult = await liveConnectClient.GetAsync("me");
 
-                    IDictionary<string, object> dict = (IDictionary<string, object>)operationResult.Result;
+                    IDictionary<string, object> dict = operationResult.Result;
                     // Only the "account" address is stored, and the window closes on it. If that
                     // key is absent, the window stays open.
                     foreach (var pair in (IDictionary<string, object>)dict["emails"])
